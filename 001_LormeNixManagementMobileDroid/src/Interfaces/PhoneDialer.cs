@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Net;
+using Android.Telephony;
+using Android.Views;
+using LormeNix.ManagementMobile.Interfaces;
+
+namespace LormeNix.ManagementMobile.Droid.Interfaces
+{
+    public class PhoneDialer : IDialer
+    {
+        public bool Dial(string number)
+        {
+            // Returns false without starting anything when no handler is found and the device has
+            // no phone radio.
+            if (CanCall(number, out var intent))
+            {
+                Application.Context.StartActivity(intent);
+                return true;
+            }
+
+            return false;
+        }
+
+        private bool CanCall(string number, out Intent intent)
+        {
+            // ActionCall places the call directly instead of opening the dialer.
+            intent = new Intent(Intent.ActionCall);
+            intent.SetData(Uri.Parse("tel:" + number));
+            if (IsIntentAvailable(intent))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        private static bool IsIntentAvailable(Intent intent)
+        {
+            var context = Application.Context;
+            var packageManager = context.PackageManager;
+
+            IList<ResolveInfo> list = packageManager.QueryIntentServices(intent, PackageInfoFlags.Services);
+            var intentActivities = packageManager.QueryIntentActivities(intent, PackageInfoFlags.Activities);
+            var onlyActivities = intentActivities.Any()
+                                || list.Any();
+
+            // True if any activity or service resolves the intent, or if the device reports a
+            // phone type other than None.
+            return onlyActivities || TelephonyManager.FromContext(context).PhoneType != PhoneType.None;
+        }
+    }
+}
