@@ -47,6 +47,8 @@ namespace LormeNix.ManagementMobile.Shared.Dtos
 		Formula,
 		[EnumMember]
 		Address,
+		[EnumMember]
+		DateTimeShort,
 	}
 
 }

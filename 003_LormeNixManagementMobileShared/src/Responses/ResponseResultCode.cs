@@ -10,6 +10,9 @@ namespace LormeNix.ManagementMobile.Shared.Responses
 		NotFound = 2,
 		AccessDenied = 3,
 		Error = 4,
-		Unauthorized = 5
+		Unauthorized = 5,
+		SystemError = 6,
+		Exception = 7,
+		SessionExpired = 8
 	}
 }
