@@ -1,7 +1,5 @@
 using System;
-using LormeNix.ManagementMobile.CustomRenderers;
 using LormeNix.ManagementMobile.Data;
-using LormeNix.ManagementMobile.Enums;
 using LormeNix.ManagementMobile.Extensions;
 using LormeNix.ManagementMobile.Helpers;
 using LormeNix.ManagementMobile.Interfaces;

@@ -2,7 +2,7 @@ using LormeNix.ManagementMobile.Shared.Dtos;
 using LormeNix.ManagementMobile.Interfaces;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using LormeNix.ManagementMobile.Common.Constants;
+using static LormeNix.ManagementMobile.Common.Constants;
 
 namespace LormeNix.ManagementMobile.Extensions
 {

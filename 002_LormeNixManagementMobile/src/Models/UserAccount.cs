@@ -21,6 +21,7 @@ namespace LormeNix.ManagementMobile.Models
         public DateTime? Expires { get; set; }
         public DateTime? LastLoggedIn { get; set; }
         public bool IsFavoritesOn { get; set; }
+        public bool IsLoginOn { get; set; }
 
         public override string ToString()
         {
@@ -33,7 +34,7 @@ namespace LormeNix.ManagementMobile.Models
         /// <summary>
         /// Url and LastLoggedIn are left unset and Id stays null; RoutingAPIId is stored as text.
         /// </summary>
-        public static UserAccount FromAccountDto(AccountDto account, UserDto user)
+        public static UserAccount FromAccountDto(this AccountDto account, UserDto user)
         {
             return new UserAccount
             {

@@ -51,7 +51,7 @@ namespace LormeNix.ManagementMobile.ViewModels
 
         protected bool SetProperty<U>(
                                       ref U backingStore, U value,
-                                      string propertyName,
+                                      [CallerMemberName] string propertyName = null,
                                       Action onChanged = null,
                                       Action<U> onChanging = null)
         {

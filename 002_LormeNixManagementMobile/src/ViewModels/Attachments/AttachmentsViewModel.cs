@@ -1,5 +1,5 @@
 using LormeNix.ManagementMobile.Common;
-using LormeNix.ManagementMobile.Common.Constants;
+using static LormeNix.ManagementMobile.Common.Constants;
 using LormeNix.ManagementMobile.Interfaces;
 using LormeNix.ManagementMobile.Router;
 using LormeNix.ManagementMobile.Shared.Dtos;

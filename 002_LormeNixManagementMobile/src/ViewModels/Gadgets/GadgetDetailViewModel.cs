@@ -1,3 +1,4 @@
+using LormeNix.ManagementMobile.Extensions;
 using LormeNix.ManagementMobile.Router;
 using LormeNix.ManagementMobile.Shared;
 using LormeNix.ManagementMobile.Shared.Dtos;

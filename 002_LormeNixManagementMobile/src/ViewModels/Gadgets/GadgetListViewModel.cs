@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using LormeNix.ManagementMobile.Common;
-using LormeNix.ManagementMobile.Common.Constants;
+using static LormeNix.ManagementMobile.Common.Constants;
 using LormeNix.ManagementMobile.Router;
 using LormeNix.ManagementMobile.Shared.Dtos;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using System;
-using LormeNix.ManagementMobile.ViewModels.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -28,6 +27,15 @@ namespace LormeNix.ManagementMobile.Views.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SapphireGroupHeaderView : ContentView
     {
+        /// <summary>
+        /// Header for a grouped list; the label binds to the group's Key, so the binding context
+        /// must expose one.
+        /// </summary>
+        public SapphireGroupHeaderView()
+        {
+            InitializeComponent();
+        }
+
         /* Exposing the control model */
         public SapphireGroupHeaderModel Model => this.BindingContext as SapphireGroupHeaderModel;
  

@@ -3,10 +3,12 @@ using System.Threading.Tasks;
 using LormeNix.ManagementMobile.Common;
 using LormeNix.ManagementMobile.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace LormeNix.ManagementMobile.Views.Controls
 {
-    public class UriLink : Label
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class UriLink : Label
     {
         public static readonly BindableProperty ActualUriProperty =
             BindableProperty.Create(nameof(ActualUri), typeof(string), typeof(UriLink), string.Empty, BindingMode.TwoWay);
@@ -17,8 +19,12 @@ namespace LormeNix.ManagementMobile.Views.Controls
             set { SetValue(ActualUriProperty, value); }
         }
 
+        /// <summary>
+        /// Builds the XAML-defined children; they are not usable before this call.
+        /// </summary>
         public UriLink()
         {
+            InitializeComponent();
             HorizontalOptions = LayoutOptions.FillAndExpand;
             VerticalOptions = LayoutOptions.FillAndExpand;
 

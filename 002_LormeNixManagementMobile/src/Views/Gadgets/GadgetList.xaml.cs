@@ -66,7 +66,7 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
 
             if (Common.MyDevice.IsIos)
             {
-                NavigationPage.SetBackButtonTitle(gadgetDetailPage, "Back");
+                Xamarin.Forms.NavigationPage.SetBackButtonTitle(gadgetDetailPage, "Back");
             }
 
             await Navigation.PushAsync(gadgetDetailPage);

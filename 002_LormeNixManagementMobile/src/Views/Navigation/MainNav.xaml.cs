@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LormeNix.ManagementMobile.Common;
-using LormeNix.ManagementMobile.Common.Constants;
+using static LormeNix.ManagementMobile.Common.Constants;
 using LormeNix.ManagementMobile.Helpers;
 using LormeNix.ManagementMobile.Interfaces;
 using LormeNix.ManagementMobile.ViewModels;
