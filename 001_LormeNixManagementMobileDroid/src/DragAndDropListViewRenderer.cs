@@ -1,3 +1,4 @@
+using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Views;
@@ -8,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using AApplication = Android.App.Application;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNix.ManagementMobile.Views.Controls.DraggableListView), typeof(LormeNix.ManagementMobile.Droid.DragAndDropListViewRenderer))]
 
 namespace LormeNix.ManagementMobile.Droid
 {

@@ -3,6 +3,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
+[assembly: Xamarin.Forms.ExportCell(typeof(LormeNix.ManagementMobile.Views.Controls.DraggableViewCell), typeof(LormeNix.ManagementMobile.Droid.DragAndDropViewCellRenderer))]
 
 namespace LormeNix.ManagementMobile.Droid
 {

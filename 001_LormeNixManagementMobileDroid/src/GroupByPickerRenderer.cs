@@ -3,6 +3,7 @@ using Android.Views;
 using LormeNix.ManagementMobile.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNix.ManagementMobile.Views.Controls.GroupByPicker), typeof(LormeNix.ManagementMobile.Droid.GroupByPickerRenderer))]
 
 namespace LormeNix.ManagementMobile.Droid
 {

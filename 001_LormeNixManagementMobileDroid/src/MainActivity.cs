@@ -11,7 +11,7 @@ namespace LormeNix.ManagementMobile.Droid
     /// SingleTask keeps one activity instance; orientation and screen size changes are handled
     /// without recreating the activity.
     /// </summary>
-    [Activity(Theme = "@style/MyTheme", LaunchMode = LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+    [Activity(Theme = "@style/MyTheme", MainLauncher = true, LaunchMode = LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         protected override void OnCreate(Bundle bundle)

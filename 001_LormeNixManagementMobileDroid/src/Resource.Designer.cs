@@ -850,6 +850,16 @@ namespace LormeNix.ManagementMobile.Droid
 			{
 			}
 		}
+		
+		public partial class Color
+		{
+			public const int SelectedRow = 2131034112;
+		}
+		
+		public partial class Layout
+		{
+			public const int toolbar = 2131427328;
+		}
 	}
 }
 #pragma warning restore 1591

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Runtime;
 using Android.Views;
 using LormeNix.ManagementMobile.Common;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.DeviceOrientation))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

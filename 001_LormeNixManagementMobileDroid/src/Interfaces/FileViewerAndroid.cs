@@ -11,6 +11,7 @@ using Java.IO;
 using Java.Lang;
 using Xamarin.Forms;
 using LormeNixInterfaces = LormeNix.ManagementMobile.Interfaces;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.FileViewerAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

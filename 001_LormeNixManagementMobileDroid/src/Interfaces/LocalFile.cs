@@ -1,6 +1,7 @@
 using System;
 using LormeNix.ManagementMobile.Interfaces;
 using System.IO;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.LocalFile))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

@@ -7,6 +7,7 @@ using Android.Net;
 using Android.Telephony;
 using Android.Views;
 using LormeNix.ManagementMobile.Interfaces;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.PhoneDialer))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

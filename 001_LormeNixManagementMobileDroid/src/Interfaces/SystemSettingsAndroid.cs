@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Provider;
 using LormeNixInterface = LormeNix.ManagementMobile.Interfaces;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.SystemSettingsAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Net;
 using Android.Content.PM;
 using Android.Telephony;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.VersionAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

@@ -1,5 +1,6 @@
 using LormeNix.ManagementMobile.Interfaces;
 using Android.Webkit;
+[assembly: Xamarin.Forms.Dependency(typeof(LormeNix.ManagementMobile.Droid.Interfaces.WebViewManager))]
 
 namespace LormeNix.ManagementMobile.Droid.Interfaces
 {

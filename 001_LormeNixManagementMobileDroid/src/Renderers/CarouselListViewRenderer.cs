@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNix.ManagementMobile.Views.Controls.CarouselListView), typeof(LormeNix.ManagementMobile.Droid.Renderers.CarouselListViewRenderer))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportCell(typeof(LormeNix.ManagementMobile.Views.Controls.CarouselCellView), typeof(LormeNix.ManagementMobile.Droid.Renderers.CarouselViewCellRenderer))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 using LormeNixViews = LormeNix.ManagementMobile.Views.Controls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNixViews.EntryExt), typeof(LormeNix.ManagementMobile.Droid.Renderers.EntryExtRendererAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

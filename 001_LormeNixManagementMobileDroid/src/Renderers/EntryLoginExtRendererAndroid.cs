@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Text;
 using Xamarin.Forms.Platform.Android;
 using LormeNixViews = LormeNix.ManagementMobile.Views.Controls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNixViews.EntryLoginExt), typeof(LormeNix.ManagementMobile.Droid.Renderers.EntryLoginExtRendererAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

@@ -3,6 +3,7 @@ using Android.Graphics;
 using Android.Text;
 using Xamarin.Forms.Platform.Android;
 using LormeNixViews = LormeNix.ManagementMobile.Views.Controls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNixViews.PickerExt), typeof(LormeNix.ManagementMobile.Droid.Renderers.PickerExtRendererAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Graphics;
 using Xamarin.Forms.Platform.Android;
 using LormeNixViews = LormeNix.ManagementMobile.Views.Controls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNixViews.StackLayoutExt), typeof(LormeNix.ManagementMobile.Droid.Renderers.StackLayoutExtRendererAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {

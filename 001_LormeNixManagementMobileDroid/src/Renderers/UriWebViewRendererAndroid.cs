@@ -2,6 +2,7 @@ using System.Net;
 using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using LormeNixViews = LormeNix.ManagementMobile.Views.Controls;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LormeNixViews.UriWebView), typeof(LormeNix.ManagementMobile.Droid.Renderers.UriWebViewRendererAndroid))]
 
 namespace LormeNix.ManagementMobile.Droid.Renderers
 {
