@@ -24,6 +24,7 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.Single(accounts, "LormeNix");
 
             Phone.SignIn(_phone.Server.BaseUrl);
+            Helpers.SuiteVersionHelper.ClearVersion();
             Phone.Launch(keepSession: true);
 
             var home = Phone.WaitFor(() => Phone.Shown as Home);
