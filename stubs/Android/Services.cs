@@ -129,8 +129,8 @@ namespace Android.Telephony
 
         public static TelephonyManager FromContext(Context context) => (TelephonyManager)context.GetSystemService("phone");
 
-        /// <summary>The stand-in device is a GSM phone.</summary>
-        public PhoneType PhoneType => PhoneType.Gsm;
+        /// <summary>The radio StandInDevice.PhoneType gives (a GSM phone by default).</summary>
+        public PhoneType PhoneType => StandInDevice.PhoneType;
     }
 }
 

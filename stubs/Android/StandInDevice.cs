@@ -50,6 +50,9 @@ namespace Android.App
         /// <summary>Apps installed besides this one; a test may remove or add some.</summary>
         public static List<IntentHandler> Handlers { get; set; } = DefaultHandlers();
 
+        /// <summary>The device's phone radio; None for a device that cannot place calls (a tablet).</summary>
+        public static Android.Telephony.PhoneType PhoneType { get; set; } = Android.Telephony.PhoneType.Gsm;
+
         /// <summary>Settings.Global of the device, as name and value.</summary>
         public static Dictionary<string, string> GlobalSettings { get; } = new Dictionary<string, string>();
 
@@ -171,7 +174,7 @@ namespace Android.App
             }
         }
 
-        /// <summary>Back to a fresh device: no activity, no current Forms app, empty logs, default apps and settings.</summary>
+        /// <summary>Back to a fresh device: no activity, no current Forms app, empty logs, default apps, radio and settings.</summary>
         public static void Reset()
         {
             if (Activity != null)
@@ -188,6 +191,7 @@ namespace Android.App
             AlertHandler = null;
             ActionSheetHandler = null;
             Handlers = DefaultHandlers();
+            PhoneType = Android.Telephony.PhoneType.Gsm;
             ResetSettings();
             Android.Webkit.CookieManager.Instance.RemoveAllCookie();
         }
