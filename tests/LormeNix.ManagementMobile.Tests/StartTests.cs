@@ -28,8 +28,7 @@ namespace LormeNix.ManagementMobile.Tests
 
             var home = Phone.WaitFor(() => Phone.Shown as Home);
             Assert.Equal(Phone.Account, home.Title);
-            Phone.WaitUntil(() => Microsoft.AppCenter.AppCenter.Started);
-            Assert.True(Helpers.SuiteVersionHelper.IsVersionValid);
+            Phone.WaitUntil(() => Microsoft.AppCenter.AppCenter.Started && Helpers.SuiteVersionHelper.IsVersionValid);
             Assert.Empty(StandInDevice.UncaughtExceptions);
         }
     }
