@@ -160,8 +160,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 
 						if (Column.DisplayType == FieldDisplayType.Percentage) {
 							// Percentage columns come back as formatted text, for example "0.5"
-							// gives "50.00 %" in en-US, not as a decimal.
-							return string.Format("{0:P2}", Decimal.Parse(s, CultureInfo.CurrentCulture));
+							// gives "50.00 %" in en-US, not as a decimal; text with "%" (that
+							// display text or a typed "7.5%") is read as hundredths.
+							return string.Format("{0:P2}", s.Contains("%") ? Decimal.Parse(s.Replace("%", ""), CultureInfo.CurrentCulture) / 100 : Decimal.Parse(s, CultureInfo.CurrentCulture));
 						}
 
 						return Decimal.Parse(s);
