@@ -8,6 +8,7 @@ using System.Reflection;
 using LormeNix.ManagementMobile.Common;
 using LormeNix.ManagementMobile.Shared.Dtos;
 using LormeNix.ManagementMobile.ViewModels.Gadgets;
+using LormeNix.ManagementMobile.Views.Controls;
 using Xamarin.Forms;
 using Xunit;
 
@@ -132,6 +133,18 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.True(vm.HasMoreResults);
             vm.HasError = true;
             Assert.False(vm.HasMoreResults);
+        }
+
+        [Fact]
+        public void Toolbar_item_follows_the_last_visibility_change_queued()
+        {
+            Phone.Launch();
+            var item = new BindableToolbarItem { Text = "Upload File" };
+            var page = Phone.Ui(() => new ContentPage { ToolbarItems = { item } });
+            Phone.Ui(() => { item.IsVisible = false; item.IsVisible = true; });
+            Assert.True(Phone.Ui(() => page.ToolbarItems.Contains(item)));
+            Phone.Ui(() => item.IsVisible = false);
+            Assert.False(Phone.Ui(() => page.ToolbarItems.Contains(item)));
         }
     }
 }

@@ -32,15 +32,14 @@ namespace LormeNix.ManagementMobile.Views.Controls
 
             // Assumes the parent is a ContentPage; any other parent makes this cast throw.
             var toolbarItems = ((ContentPage)item.Parent).ToolbarItems;
-            if (newValue && !toolbarItems.Contains(item))
+            if (newValue)
             {
-                // The change is queued to the main thread, so the Contains check can be stale by
-                // the time it runs.
-                Device.BeginInvokeOnMainThread(() => toolbarItems.Add(item));
+                // The change is queued to the main thread, so the list is checked when it runs.
+                Device.BeginInvokeOnMainThread(() => { if (!toolbarItems.Contains(item)) toolbarItems.Add(item); });
             }
-            else if (!newValue && toolbarItems.Contains(item))
+            else
             {
-                Device.BeginInvokeOnMainThread(() => toolbarItems.Remove(item));
+                Device.BeginInvokeOnMainThread(() => { if (toolbarItems.Contains(item)) toolbarItems.Remove(item); });
             }
         }
     }
