@@ -47,9 +47,9 @@ namespace LormeNix.ManagementMobile.Droid
 				// The hash code becomes the view id so ItemDragListener can find this list's
 				// collection in ListMap.
 				Control.Id = Control.GetHashCode();
-				// ItemsSource must implement IList, or the cast throws. Add throws if the same id
-				// is registered twice.
-				ListMap.Add(Control.Id.ToString(), (IList)Element.ItemsSource);
+				// ItemsSource must implement IList, or the cast throws. A reused control keeps its
+				// id, and its entry is replaced.
+				ListMap[Control.Id.ToString()] = (IList)Element.ItemsSource;
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace LormeNix.ManagementMobile.Droid
 					sourceListView = Control;
 				var sourceAdapter = (BaseAdapter)(((sourceListView.Adapter is IWrapperListAdapter)) ? ((IWrapperListAdapter)sourceListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)sourceListView.Adapter);
 				var targetListView = Control;
-				var targetAdapter = (BaseAdapter)(((sourceListView.Adapter is IWrapperListAdapter)) ? ((IWrapperListAdapter)targetListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)sourceListView.Adapter);
+				var targetAdapter = (BaseAdapter)(((targetListView.Adapter is IWrapperListAdapter)) ? ((IWrapperListAdapter)targetListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)targetListView.Adapter);
 
 				if (ListMap.ContainsKey(sourceListView.Id.ToString()))
 				{

@@ -50,9 +50,11 @@ namespace LormeNix.ManagementMobile.Droid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            // Forwards results so permission requests made through Plugin.Permissions can
-            // complete.
+            // Forwards results so permission requests made through Xamarin.Essentials and
+            // Plugin.Permissions can complete.
+            Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
     }
 }

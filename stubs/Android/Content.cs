@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Content, Android.Content.PM, Android.Net, Android.OS,
-// Android.Runtime, Java.Lang and Java.IO: the members the Android head calls, answered by the
-// stand-in device (its installed package, its storage under StandInDevice.StorageRoot, its apps).
+// Android.Runtime, Android.Util, Java.Lang and Java.IO: the members the Android head calls,
+// answered by the stand-in device (its installed package, its storage under
+// StandInDevice.StorageRoot, its apps).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +33,13 @@ namespace Android.Content
             _ => null,
         };
 
-        public void StartActivity(Intent intent) => StandInDevice.StartActivity(intent);
+        /// <summary>As on Android 9 and later, an activity started from outside an activity needs NewTask.</summary>
+        public void StartActivity(Intent intent)
+        {
+            if (!(this is Activity) && (intent.Flags & ActivityFlags.NewTask) == 0)
+                throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+            StandInDevice.StartActivity(intent);
+        }
     }
 
     public sealed class ContentResolver
@@ -43,7 +50,7 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionCall = "android.intent.action.CALL";
+        public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionChooser = "android.intent.action.CHOOSER";
 
         Intent target;
@@ -237,6 +244,14 @@ namespace Android
         {
             public const int Transparent = 17170445;
         }
+    }
+}
+
+namespace Android.Util
+{
+    public class AndroidRuntimeException : Exception
+    {
+        public AndroidRuntimeException(string message) : base(message) { }
     }
 }
 

@@ -11,6 +11,9 @@ namespace Xamarin.Essentials
         public static Activity CurrentActivity { get; private set; }
 
         public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
+
+        /// <summary>Completes permission requests; the app makes none on this device, so none waits.</summary>
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
     }
 }
 

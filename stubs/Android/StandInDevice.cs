@@ -199,7 +199,7 @@ namespace Android.App
         static List<IntentHandler> DefaultHandlers() => new List<IntentHandler>
         {
             new IntentHandler("viewer", Intent.ActionView),
-            new IntentHandler("dialer", Intent.ActionCall, "tel"),
+            new IntentHandler("dialer", Intent.ActionDial, "tel"),
             new IntentHandler("chooser", Intent.ActionChooser),
         };
 

@@ -111,6 +111,18 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.Equal("text/plain", intent.Type);
             var saved = Device("Android", "data", "com.lormenix.managementmobile", "files", "Attachments", "Contract Summary.txt");
             Assert.Equal(_phone.Server.Store.ReadAttachment("Projects/1001/Contract Summary.txt"), File.ReadAllBytes(saved));
+
+            var added = Path.Combine(_phone.Server.Store.AttachmentsFolder, "Projects", "1001", "Bolts & Nuts #2.txt");
+            File.WriteAllText(added, "M12 x 40");
+            try
+            {
+                Phone.Ui(() => ((IListViewController)page.FindByName<ListView>("listAttachments")).SendRefreshing());
+                Phone.WaitUntil(() => Entry(page, "Bolts & Nuts #2.txt") != null);
+                Phone.TapRow(Phone.Ui(() => page.FindByName<ListView>("listAttachments")), Entry(page, "Bolts & Nuts #2.txt"));
+                Phone.WaitUntil(() => StandInDevice.StartedIntents.Count > 1 || StandInDevice.Alerts.Any());
+                Assert.Equal("M12 x 40", File.ReadAllText(Path.Combine(Path.GetDirectoryName(saved), "Bolts & Nuts #2.txt")));
+            }
+            finally { File.Delete(added); }
         }
 
         [Fact]

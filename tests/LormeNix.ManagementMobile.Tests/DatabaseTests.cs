@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using LormeNix.ManagementMobile.Data;
+using LormeNix.ManagementMobile.Interfaces;
 using LormeNix.ManagementMobile.Models;
+using SQLite;
+using Xamarin.Forms;
 using Xunit;
 
 namespace LormeNix.ManagementMobile.Tests
@@ -33,7 +37,7 @@ namespace LormeNix.ManagementMobile.Tests
                 (await gadgets.GetFavorites()).Select(g => g.GadgetId).Where(g => g.StartsWith("db-")).OrderBy(g => g).ToArray();
             await gadgets.UpdateFavorite("db-g1", "One", false);
             await gadgets.UpdateFavorite("db-g2", "Two", true);
-            Assert.Equal(new[] { "db-g1", "db-g2" }, await Favorites());
+            Assert.Equal(new[] { "db-g2" }, await Favorites());
             await gadgets.UpdateFavorite("db-g2", "Two", false);
             await gadgets.Insert(new Gadget("db-g1", 3, true));
             Assert.Equal(new[] { "db-g1" }, await Favorites());
@@ -55,6 +59,23 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.Equal(new[] { "2024-05-03", "2024-05-02", "2024-05-01" }, (await recent.GetAll()).Where(r => r.Type == "Db").Select(r => r.Id));
             recent.DeleteAll();
             Assert.Empty(await recent.GetAll());
+
+            // A RecentItem that can't be created leaves the other tables created.
+            var file = DependencyService.Get<ILocalFile>().GetDatabaseFilePath("LormeNix.ManagementMobile.db3");
+            using var connection = new SQLiteConnection(file);
+            foreach (var table in new[] { "RecentItem", "Gadget", "GadgetField", "UserAccount" })
+                connection.Execute($"DROP TABLE IF EXISTS [{table}]");
+            connection.Execute("CREATE VIEW [RecentItem] AS SELECT 1 AS Id");
+            try
+            {
+                new SapphireMobileDatabase();
+                Assert.Empty(accounts.GetAll());
+            }
+            finally
+            {
+                connection.Execute("DROP VIEW [RecentItem]");
+                new SapphireMobileDatabase();
+            }
         }
     }
 }

@@ -51,7 +51,8 @@ namespace LormeNix.ManagementMobile.Tests
                 var percentage = Prop("Decimal", FieldDisplayType.Percentage, 0.05d);
                 Assert.Equal("5.00%", percentage.DisplayString);
                 percentage.DisplayString = "7.5%";
-                Assert.Equal("7.50%", percentage.Value);
+                Assert.Equal(0.075m, percentage.Value);
+                Assert.Equal("7.50%", percentage.DisplayString);
 
                 var date = Prop("DateTime", FieldDisplayType.DateTime, new DateTime(2026, 10, 2, 15, 30, 0));
                 Assert.Equal("10/2/2026", date.DisplayString);
@@ -60,6 +61,11 @@ namespace LormeNix.ManagementMobile.Tests
 
                 Assert.Equal("Yes", Prop("Boolean", FieldDisplayType.Bool, true).DisplayString);
                 Assert.Equal("No", Prop("Boolean", FieldDisplayType.Bool, "False").DisplayString);
+                var active = Prop("Boolean", FieldDisplayType.Bool, true);
+                active.DisplayString = active.DisplayString;
+                Assert.Equal((true, false), (active.Value, active.HasChange));
+                active.DisplayString = "No";
+                Assert.Equal(false, active.Value);
 
                 var number = Prop("Int64", FieldDisplayType.Numeric, 4L);
                 number.DisplayString = "four";

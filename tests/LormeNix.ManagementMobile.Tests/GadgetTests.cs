@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using LormeNix.ManagementMobile.ViewModels.Gadgets;
@@ -118,6 +119,15 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.Equal(20, DetailVm(detail).DisplayList.Count());
             Phone.Ui(detail.FindByName<ListView>("gadgetRowlist").BeginRefresh);
             Phone.WaitUntil(() => DetailVm(detail).ResultsInfo == "15 of 20" && more.IsVisible);
+            // A refresh while a load-more awaits its reply: that reply is dropped.
+            lock (_phone.Server.Store.Sync)
+            {
+                Phone.Tap(more);
+                Phone.Ui(detail.FindByName<ListView>("gadgetRowlist").BeginRefresh);
+            }
+            Phone.WaitUntil(() => !DetailVm(detail).IsLoading);
+            Thread.Sleep(500);
+            Assert.Equal("15 of 20", Phone.Ui(() => DetailVm(detail).ResultsInfo));
 
             Assert.NotNull(Message(Open("Overdue Invoices"), AppResources.NoDataFoundForGadget));
         }

@@ -32,7 +32,7 @@ namespace LormeNix.ManagementMobile.Tests
             StandInDevice.AlertHandler = a => a.Message == "207-555-0142";
             TapLink(home, Phone.Ui(() => new PhoneLink { Text = "207-555-0142" }));
             Phone.WaitUntil(() => StandInDevice.StartedIntents.Count == 1);
-            Assert.Equal(new StandInDevice.StartedIntent("android.intent.action.CALL", "tel:207-555-0142", null, 0, "dialer"), StandInDevice.StartedIntents[0]);
+            Assert.Equal(new StandInDevice.StartedIntent("android.intent.action.DIAL", "tel:207-555-0142", null, Android.Content.ActivityFlags.NewTask, "dialer"), StandInDevice.StartedIntents[0]);
             Assert.Equal("Call", StandInDevice.Alerts.Single().Accept);
 
             StandInDevice.Handlers.RemoveAll(h => h.Name == "dialer");

@@ -55,10 +55,9 @@ namespace LormeNix.ManagementMobile.Tests
             Assert.IsType<Login>(Phone.Shown);
         }
 
-        [Fact]
-        public void Cloud_login_signs_in_through_the_web_page_and_shows_home()
+        /// <summary>Starts the cloud sign-in on the app and signs in as userName on its web page.</summary>
+        void CloudSignIn(string userName)
         {
-            Phone.Launch();
             Phone.Menu("Cloud Login");
             var page = Phone.WaitFor(() => Phone.Shown as CloudLogin);
             Android.Webkit.CookieManager.Instance.SetCookie(_phone.Server.BaseUrl, "old=session");
@@ -80,11 +79,32 @@ namespace LormeNix.ManagementMobile.Tests
                 browser.PostAsync(_phone.Server.BaseUrl + "/api/ExternalLogin/mobile", new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     ["accountName"] = Phone.Account, ["connectionId"] = connectionId,
-                    ["userName"] = "maria.lopez@cloud.example", ["password"] = "Cloud-Pass7",
+                    ["userName"] = userName, ["password"] = "Cloud-Pass7",
                 })).Result.EnsureSuccessStatusCode();
+        }
 
+        [Fact]
+        public void Cloud_login_signs_in_through_the_web_page_and_shows_home()
+        {
+            Phone.Launch();
+            var store = _phone.Server.Store;
+            store.FindAccount(Phone.Account).Users.Add(new Server.User { UserName = "maria+site@cloud.example", Password = "Cloud-Pass7", UserId = "2078", Cloud = true });
+            // A token that the server no longer takes: the login error is shown and nobody is signed in.
+            var lifetime = store.TokenLifetime;
+            store.TokenLifetime = System.TimeSpan.Zero;
+            try
+            {
+                CloudSignIn("maria.lopez@cloud.example");
+                Phone.WaitUntil(() => StandInDevice.Alerts.Any());
+            }
+            finally { store.TokenLifetime = lifetime; }
+            Assert.Equal(AppResources.TitleAlertErrorLogin, StandInDevice.Alerts.Single().Title);
+            Assert.False(App.Info.IsUserAuthenticated);
+
+            CloudSignIn("maria+site@cloud.example");
             var home = Phone.WaitFor(() => Phone.Shown as Home);
             Assert.Equal(Phone.Account, home.Title);
+            Assert.Equal("maria+site@cloud.example", App.Info.UserName);
             Assert.True(App.Info.CloudUser);
             Assert.Contains("\"CloudUser\":true", File.ReadAllText(Phone.SessionFile));
             Assert.NotNull(App.Database.UserAccounts.Get(Phone.Account));

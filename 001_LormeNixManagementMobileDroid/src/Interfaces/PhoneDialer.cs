@@ -28,8 +28,10 @@ namespace LormeNix.ManagementMobile.Droid.Interfaces
 
         private bool CanCall(string number, out Intent intent)
         {
-            // ActionCall places the call directly instead of opening the dialer.
-            intent = new Intent(Intent.ActionCall);
+            // ActionDial opens the dialer with the number, which needs no permission; NewTask is
+            // required because the activity is started from the application context.
+            intent = new Intent(Intent.ActionDial);
+            intent.SetFlags(ActivityFlags.NewTask);
             intent.SetData(Uri.Parse("tel:" + number));
             if (IsIntentAvailable(intent))
             {

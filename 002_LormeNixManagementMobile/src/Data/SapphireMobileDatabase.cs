@@ -32,15 +32,16 @@ namespace LormeNix.ManagementMobile.Data
 		{
 			database = new SQLiteAsyncConnection(DependencyService.Get<ILocalFile>().GetDatabaseFilePath(dbFileName));
 
-			// A failure here is logged only; any table after the failing call is not created.
+			// A failure here is logged only; any table after the failing call is not created, so
+			// RecentItem, whose creation may fail, comes last.
 			try
 			{
 				// Blocks until each table exists so the data-access classes never query a missing
 				// table.
-				database.CreateTableAsync<RecentItem>().Wait();
 				database.CreateTableAsync<Gadget>().Wait();
 				database.CreateTableAsync<GadgetField>().Wait();
 				database.CreateTableAsync<UserAccount>().Wait();
+				database.CreateTableAsync<RecentItem>().Wait();
 			}
 			catch (Exception ex)
 			{
@@ -148,9 +149,9 @@ namespace LormeNix.ManagementMobile.Data
 					return await database.UpdateAsync(record);
 				}
 
-				// With no stored row, a new gadget is inserted as a favourite whatever isFavorite
-				// says, and gadgetName is not used.
-				return await Insert(new Gadget(gadgetId, 1, true));
+				// With no stored row, a new gadget is inserted with isFavorite; gadgetName is not
+				// used.
+				return await Insert(new Gadget(gadgetId, 1, isFavorite));
 			}
 
 			public async Task<List<Gadget>> GetFavorites()

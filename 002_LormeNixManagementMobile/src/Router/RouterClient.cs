@@ -164,9 +164,8 @@ namespace LormeNix.ManagementMobile.Router
         public async Task<UserResponse> ExternalLoginUser(string userName, string accountName, string token)
         {
             this.AccessToken = token;
-            // Parameters are inserted without URL encoding, so names with "&", "=" or spaces
-            // change the query.
-            var apiFunction = string.Format(EXTERNALLOGIN_USER, userName, accountName) ?? "";
+            // Names are URL-encoded, so "&", "+", "=" or spaces stay inside their parameter.
+            var apiFunction = string.Format(EXTERNALLOGIN_USER, WebUtility.UrlEncode(userName), WebUtility.UrlEncode(accountName)) ?? "";
             return await ClientGet<UserResponse>(apiFunction);
         }
 
@@ -181,7 +180,7 @@ namespace LormeNix.ManagementMobile.Router
         /// </summary>
         public async Task<GadgetDetailResponse> GetGadget(string gadgetId, int index=0, int maxResults=15, string searchText = "", long? ownerDbId = null)
         {
-            var apiFunction = string.Format(GADGET_DETAIL_API, gadgetId, index, maxResults, searchText, ownerDbId) ?? "";
+            var apiFunction = string.Format(GADGET_DETAIL_API, gadgetId, index, maxResults, WebUtility.UrlEncode(searchText), ownerDbId) ?? "";
             return await ClientGet<GadgetDetailResponse>(apiFunction);
         }
 
@@ -219,7 +218,7 @@ namespace LormeNix.ManagementMobile.Router
 
         public async Task<AttachmentDownloadResponse> DownloadAttachment(OwnerDto owner, string attachmentPath)
         {
-            var apiFunction = string.Format(ATTACHMENT_DOWNLOAD_API, owner.Id, owner.DbId, attachmentPath, owner.BusinessObjectMetadataId) ?? "";
+            var apiFunction = string.Format(ATTACHMENT_DOWNLOAD_API, owner.Id, owner.DbId, WebUtility.UrlEncode(attachmentPath), owner.BusinessObjectMetadataId) ?? "";
             return await ClientGet<AttachmentDownloadResponse>(apiFunction);
         }
 

@@ -33,7 +33,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Accounts
         }
 
         /// <summary>
-        /// Deletion is keyed by account name, and any failure is swallowed without reloading.
+        /// Deletion is keyed by account name; a failure is shown as an alert.
         /// </summary>
         internal async void DeleteAccount(AccountDetailViewModel account)
         {
@@ -42,8 +42,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Accounts
                 await App.Database.UserAccounts.Delete(account.Name);
                 LoadAccounts();
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                ShowAlert("Error", ex.Message);
             }
         }
 

@@ -253,8 +253,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Attachments
         }
 
         /// <summary>
-        /// Upload errors reported by the server are shown as an alert; exceptions are swallowed and
-        /// only the loading flag is reset.
+        /// Upload errors reported by the server and exceptions are shown as an alert.
         /// </summary>
         private async void Upload(string fileName, Stream fileStream)
         {
@@ -292,8 +291,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Attachments
 
                 AvailableAttachments.Add(finalFile);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ShowAlert("Upload Error", ex.Message);
             }
             finally
             {
@@ -364,6 +364,8 @@ namespace LormeNix.ManagementMobile.ViewModels.Attachments
         private async void LoadAttachments(object parameter = null)
         {
             IsLoading = true;
+            HasError = false;
+            Message = string.Empty;
 
             AvailableAttachments.Clear();
             RouterClient client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);

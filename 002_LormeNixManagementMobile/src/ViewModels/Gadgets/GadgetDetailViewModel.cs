@@ -183,8 +183,15 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
             List<GadgetDetailGroup> groups = new List<GadgetDetailGroup>();
             
             HasError = false;
+            var rows = Data;
             RouterClient client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
             var response = await client.GetGadget(GadgetInfo.Key, PageIndex, MAX_RESULTS, SearchText);
+            // A refresh or search made while this page was awaited replaced the collections, so
+            // the reply is dropped.
+            if (rows != Data)
+            {
+                return groups;
+            }
             if (response.IsSuccess())
             {
                 if (!response.IsEmpty())

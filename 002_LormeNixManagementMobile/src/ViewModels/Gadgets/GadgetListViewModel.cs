@@ -39,8 +39,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
         {
             try
             {
-                // The flag flips before the database write, and any failure is swallowed, so the
-                // screen can show a favourite that was not stored.
+                // The flag flips before the database write and flips back if the write fails.
                 gadget.IsFavorite = !gadget.IsFavorite;
                 await App.Database.Gadgets.UpdateFavorite(gadget.Key, gadget.Value, gadget.IsFavorite);
                 if (ShowFavoritesOnly)
@@ -52,6 +51,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
             }
             catch(Exception)
             {
+                gadget.IsFavorite = !gadget.IsFavorite;
             }
         }
 

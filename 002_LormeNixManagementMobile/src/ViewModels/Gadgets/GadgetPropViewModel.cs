@@ -146,7 +146,8 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 
 				switch (Type.GetTypeCode(_underlyingType)) {
 					case TypeCode.Boolean:
-						return Boolean.Parse(s);
+						// The display text "Yes" or "No" reads back as the value it shows.
+						return s == "Yes" || (s != "No" && Boolean.Parse(s));
 					case TypeCode.Byte:
 						return byte.Parse(s);
 					case TypeCode.Char:
@@ -159,10 +160,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 						}
 
 						if (Column.DisplayType == FieldDisplayType.Percentage) {
-							// Percentage columns come back as formatted text, for example "0.5"
-							// gives "50.00 %" in en-US, not as a decimal; text with "%" (that
-							// display text or a typed "7.5%") is read as hundredths.
-							return string.Format("{0:P2}", s.Contains("%") ? Decimal.Parse(s.Replace("%", ""), CultureInfo.CurrentCulture) / 100 : Decimal.Parse(s, CultureInfo.CurrentCulture));
+							// Text with "%" (the display text, for example "50.00 %" for 0.5 in
+							// en-US, or a typed "7.5%") is read as hundredths.
+							return s.Contains("%") ? Decimal.Parse(s.Replace("%", ""), CultureInfo.CurrentCulture) / 100 : Decimal.Parse(s, CultureInfo.CurrentCulture);
 						}
 
 						return Decimal.Parse(s);
@@ -219,6 +219,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 			get {
 				if (Column.DisplayType == FieldDisplayType.Currency) {
 					return DisplayCurrency;
+				}
+				if (Column.DisplayType == FieldDisplayType.Percentage) {
+					return string.Format("{0:P2}", Value);
 				}
 				if (Value is float) { return ((float)Value).ToString("N2"); }
 				if (Value is double) { return ((double)Value).ToString("N2"); }
@@ -319,12 +322,12 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
                 var dto = await _client.GetEditableItemInfo(_parentRow.Owner, Column);
                 if (dto.ResultCode == ResponseResultCode.Success)
                 {
+                    Message = string.Empty;
                     if (dto.LookupValues.Any())
                     {
                         LookupValues = new ObservableCollection<string>(dto.LookupValues);
                         _value = originalValue;
                         OnPropertyChanged("DisplayString");
-                        Message = string.Empty;
                     }
                 }
                 else

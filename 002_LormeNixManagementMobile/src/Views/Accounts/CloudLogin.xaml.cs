@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using LormeNix.ManagementMobile.Extensions;
 using LormeNix.ManagementMobile.Helpers;
 using LormeNix.ManagementMobile.Interfaces;
@@ -80,6 +81,13 @@ namespace LormeNix.ManagementMobile.Views.Accounts
                     var routerClient = new RouterClient(viewModel.ApiUrl);
                     var response = await routerClient.ExternalLoginUser(cloudLoginResponse.CloudUserName,
                         viewModel.AccountName, cloudLoginResponse.AuthToken);
+                    // The one message this connection waits for has come.
+                    connection.Stop();
+                    if (response.ResultCode != ResponseResultCode.Success)
+                    {
+                        Device.BeginInvokeOnMainThread(() => DisplayAlert(AppResources.TitleAlertErrorLogin, response.FormattedErrors(), AppResources.AcceptGenericTextAlertButton));
+                        return;
+                    }
 
                     App.Info.User = response.User;
                     // The access token is taken from the hub message, not from the router
@@ -127,7 +135,7 @@ namespace LormeNix.ManagementMobile.Views.Accounts
 
                 // The connection id lets the server push UserExternallyAuthenticated to this
                 // device's connection once the browser sign-in finishes.
-                var url = $"{viewModel.ApiUrl}/api/ExternalLogin/mobile?accountName={viewModel.AccountName}&connectionId={connection.ConnectionId}";
+                var url = $"{viewModel.ApiUrl}/api/ExternalLogin/mobile?accountName={WebUtility.UrlEncode(viewModel.AccountName)}&connectionId={connection.ConnectionId}";
 
                 
                 WebView wv = new WebView

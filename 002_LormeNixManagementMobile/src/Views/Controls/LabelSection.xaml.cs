@@ -32,7 +32,7 @@ namespace LormeNix.ManagementMobile.Views.Controls
             {
                 // Headers are upper-cased on iOS only. The colour needs a "Primary" resource in
                 // the application's resources, or the lookup throws.
-                Section.Text = Common.MyDevice.IsIos ? this.Text.ToUpperInvariant() : this.Text;
+                Section.Text = Common.MyDevice.IsIos ? this.Text?.ToUpperInvariant() : this.Text;
 				Section.TextColor = (Color)Application.Current.Resources["Primary"];
             }
         }

@@ -65,7 +65,6 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
                 // The check box binds to Value directly, as its type is already bool; other
                 // editors bind to DisplayString or the lookup list.
                 view.SetBinding(CheckBox.CheckedProperty, nameof(prop.Value));
-                (view as CheckBox).CheckedChanged += CheckBox_CheckedChanged;
             }
             else if (prop.IsEditable)
             {
@@ -85,9 +84,6 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
                     view = new Entry { TextColor = (Xamarin.Forms.Color)Xamarin.Forms.Application.Current.Resources["PrimaryTextColor"] };
                     view.SetBinding(Entry.TextProperty, nameof(prop.DisplayString));
                 }
-                // Only editable non-boolean controls get this handler; check boxes save through
-                // CheckedChanged instead.
-                view.PropertyChanged += GadgetPropView_PropertyChanged;
             }
             else
             {
@@ -98,6 +94,17 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
             // value and could otherwise mark the property as changed before the user edits
             // anything.
             prop.HasChange = false;
+            // The save handlers are wired only now, so the value pushed above saves nothing. Only
+            // editable non-boolean controls get PropertyChanged; check boxes save through
+            // CheckedChanged instead.
+            if (view is CheckBox checkBox)
+            {
+                checkBox.CheckedChanged += CheckBox_CheckedChanged;
+            }
+            else if (prop.IsEditable)
+            {
+                view.PropertyChanged += GadgetPropView_PropertyChanged;
+            }
             // Non-editable values still show a check box or label, but ignore touch so they cannot
             // be changed.
             view.InputTransparent = !prop.IsEditable;

@@ -188,6 +188,7 @@ namespace LormeNix.ManagementMobile.Views.Navigation
             {
                 // Just in case
                 _loginManager.Logout();
+                menuList.ItemsSource = Pages;
 
                 // Redirect to Login Page
                 LoginViewModel vm = new LoginViewModel
