@@ -105,9 +105,9 @@ namespace LormeNix.ManagementMobile.Droid
 				// Falls back to this list when the dragged view is no longer attached to a parent.
 				if (sourceListView == null)
 					sourceListView = Control;
-				var sourceAdapter = (BaseAdapter)(((sourceListView.Adapter is IWrapperListAdapter)) ? ((IWrapperListAdapter)sourceListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)sourceListView.Adapter);
+				var sourceAdapter = sourceListView.Adapter is IWrapperListAdapter ? ((IWrapperListAdapter)sourceListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)sourceListView.Adapter;
 				var targetListView = Control;
-				var targetAdapter = (BaseAdapter)(((targetListView.Adapter is IWrapperListAdapter)) ? ((IWrapperListAdapter)targetListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)targetListView.Adapter);
+				var targetAdapter = targetListView.Adapter is IWrapperListAdapter ? ((IWrapperListAdapter)targetListView.Adapter).WrappedAdapter as BaseAdapter : (BaseAdapter)targetListView.Adapter;
 
 				if (ListMap.ContainsKey(sourceListView.Id.ToString()))
 				{

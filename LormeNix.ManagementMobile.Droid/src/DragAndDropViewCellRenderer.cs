@@ -23,7 +23,7 @@ namespace LormeNix.ManagementMobile.Droid
 		protected override View GetCellCore(Cell item, View convertView, ViewGroup parent, Android.Content.Context context)
 		{
 			// The cell view is both the listener's target and the view it measures position from.
-			var view = base.GetCellCore(item, convertView, parent, context) as ViewGroup as View;
+			var view = base.GetCellCore(item, convertView, parent, context);
 
 			view.SetOnDragListener(new ItemDragListener(view));
 			return view;

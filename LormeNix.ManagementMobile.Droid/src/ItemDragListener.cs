@@ -81,7 +81,7 @@ namespace LormeNix.ManagementMobile.Droid
 					var targetListView = (Android.Widget.ListView)v.Parent.Parent;
 					var targetAdapter = (Android.Widget.BaseAdapter)((targetListView.Adapter as Android.Widget.HeaderViewListAdapter).WrappedAdapter);
 					var sourcePosition = sourceListView.GetPositionForView(srcView);
-					var index = (int)targetListView.GetPositionForView(selectedView);
+					var index = targetListView.GetPositionForView(selectedView);
 
 					if (DragAndDropListViewRenderer.ListMap.ContainsKey(sourceListView.Id.ToString()))
 					{
@@ -98,7 +98,7 @@ namespace LormeNix.ManagementMobile.Droid
 									sourceCollection.Remove(item);
 									// Positions include a leading header row, so one is
 									// subtracted; a drop on position 3 inserts at index 2.
-									targetCollection.Insert((int)(index - 1), item);
+									targetCollection.Insert(index - 1, item);
 								}
 
 								// Both adapters refresh because the item may have left one list

@@ -22,9 +22,7 @@ namespace LormeNix.ManagementMobile.Droid.Interfaces
                     var appInfo = context.PackageManager.GetPackageInfo(context.PackageName, PackageInfoFlags.MetaData);
                     var versionNumber = appInfo.VersionName;
                     var versionCode = appInfo.LongVersionCode;
-                    var version = $"{versionNumber} ({versionCode})";
-
-                    return version;
+                    return $"{versionNumber} ({versionCode})";
                 }
                 catch
                 {

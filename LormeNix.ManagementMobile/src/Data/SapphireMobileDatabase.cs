@@ -111,7 +111,7 @@ namespace LormeNix.ManagementMobile.Data
 				// Throws if no gadget has this id, because the result is dereferenced without a
 				// check.
 				var gadget = await database.FindAsync<Gadget>(u => u.GadgetId == gadgetId);
-				return (int)gadget.GroupByCount;
+				return gadget.GroupByCount;
 			}
 
 			public async Task<int> Insert(Gadget gadget)
@@ -164,9 +164,7 @@ namespace LormeNix.ManagementMobile.Data
 		{
 			public Task<List<GadgetField>> Get(string gadgetId)
 			{
-				var fields = database.QueryAsync<GadgetField>("SELECT * FROM [GadgetField] WHERE GadgetId = ?", gadgetId);
-
-				return fields;
+				return database.QueryAsync<GadgetField>("SELECT * FROM [GadgetField] WHERE GadgetId = ?", gadgetId);
 			}
 
 			/// <summary>
@@ -185,16 +183,12 @@ namespace LormeNix.ManagementMobile.Data
 			public Task<List<GadgetField>> GetSelected(string gadgetId)
 			{
 				// Only fields whose Selected column is 1 are returned.
-				var fields = database.QueryAsync<GadgetField>("SELECT * FROM [GadgetField] WHERE GadgetId = ? AND Selected = 1", gadgetId);
-
-				return fields;
+				return database.QueryAsync<GadgetField>("SELECT * FROM [GadgetField] WHERE GadgetId = ? AND Selected = 1", gadgetId);
 			}
 
 			public Task<int> Delete(string gadgetId)
 			{
-				var record = database.ExecuteAsync("DELETE FROM [GadgetField] WHERE GadgetId = ?", gadgetId);
-
-				return record;
+				return database.ExecuteAsync("DELETE FROM [GadgetField] WHERE GadgetId = ?", gadgetId);
 			}
 		}
 

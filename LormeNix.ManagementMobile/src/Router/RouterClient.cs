@@ -260,10 +260,7 @@ namespace LormeNix.ManagementMobile.Router
 
         public async Task<AttachmentDownloadResponse> DownloadModelFile(OwnerDto owner)
         {
-            var applicationId = owner.Id;
-            var applicationDbId = owner.DbId;
-            var businessObjectMetadataId = owner.BusinessObjectMetadataId;
-            var apiFunction = string.Format(MODEL_DOWNLOAD_API, applicationId, applicationDbId, businessObjectMetadataId) ?? "";
+            var apiFunction = string.Format(MODEL_DOWNLOAD_API, owner.Id, owner.DbId, owner.BusinessObjectMetadataId) ?? "";
             return await ClientGet<AttachmentDownloadResponse>(apiFunction);
         }
 

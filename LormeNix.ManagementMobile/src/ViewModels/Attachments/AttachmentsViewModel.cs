@@ -353,8 +353,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Attachments
             var now = DateTime.Now;
             var ymd = string.Format("{0}{1}{2}", now.Year, now.Month.ToString("00"), now.Day.ToString("00"));
             var hms = string.Format("{0}{1}{2}{3}", now.Hour.ToString("00"), now.Minute.ToString("00"), now.Second.ToString("00"), now.Millisecond.ToString("000"));
-            var timestamp = string.Concat(ymd, "_", hms);
-            return timestamp;
+            return string.Concat(ymd, "_", hms);
         }
 
         /// <summary>

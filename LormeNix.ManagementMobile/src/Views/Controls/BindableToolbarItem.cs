@@ -24,22 +24,21 @@ namespace LormeNix.ManagementMobile.Views.Controls
         /// </summary>
         void OnIsVisibleChanged(bool newValue)
         {
-            BindableToolbarItem item = this;
             // Before the item is attached to a page there is no list to change, so the call is
             // ignored.
-            if (item.Parent == null)
+            if (Parent == null)
                 return;
 
             // Assumes the parent is a ContentPage; any other parent makes this cast throw.
-            var toolbarItems = ((ContentPage)item.Parent).ToolbarItems;
+            var toolbarItems = ((ContentPage)Parent).ToolbarItems;
             if (newValue)
             {
                 // The change is queued to the main thread, so the list is checked when it runs.
-                Device.BeginInvokeOnMainThread(() => { if (!toolbarItems.Contains(item)) toolbarItems.Add(item); });
+                Device.BeginInvokeOnMainThread(() => { if (!toolbarItems.Contains(this)) toolbarItems.Add(this); });
             }
             else
             {
-                Device.BeginInvokeOnMainThread(() => { if (toolbarItems.Contains(item)) toolbarItems.Remove(item); });
+                Device.BeginInvokeOnMainThread(() => { if (toolbarItems.Contains(this)) toolbarItems.Remove(this); });
             }
         }
     }

@@ -60,8 +60,8 @@ namespace LormeNix.ManagementMobile.Views.Controls
             if (index > -1)
             {
                 // This is the position within the block, so index 23 highlights the fourth pip.
-                var newIndex = index % (MAX_PIPS);
-                SelectPip(pips[newIndex]);
+                var pipIndex = index % MAX_PIPS;
+                SelectPip(pips[pipIndex]);
             }
         }
 
@@ -100,9 +100,9 @@ namespace LormeNix.ManagementMobile.Views.Controls
             if (ItemsSource.Count > MAX_PIPS)
             {
                 endLabel.IsVisible = true;
-                // Integer division already floors, so index 23 gives a start of 21 and an end of
-                // 30, while the counter shows "24 of N".
-                var startPage = (int)Math.Floor((double)(selectedIndex / MAX_PIPS)) * MAX_PIPS + 1;
+                // Integer division floors, so index 23 gives a start of 21 and an end of 30, while
+                // the counter shows "24 of N".
+                var startPage = selectedIndex / MAX_PIPS * MAX_PIPS + 1;
                 var endPage = startPage + MAX_PIPS - 1;
                 var max = Math.Min(endPage, ItemsSource.Count);
 

@@ -81,12 +81,12 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
 
         private void GroupButton_Clicked( object sender, EventArgs e )
         {
-            var props = (GadgetDetailGroup)( (Button)( sender ) ).CommandParameter;
+            var group = (GadgetDetailGroup)( (Button)sender ).CommandParameter;
 
-            if ( props != null )
+            if ( group != null )
             {
                 // Collapsing and expanding is left to the group object's own Expanded handling.
-                props.Expanded = !props.Expanded;
+                group.Expanded = !group.Expanded;
             }
         }
 

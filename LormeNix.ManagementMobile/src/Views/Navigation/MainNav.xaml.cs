@@ -89,8 +89,7 @@ namespace LormeNix.ManagementMobile.Views.Navigation
         {
             // Each call wraps a fresh page in its own navigation stack, so earlier pages and their
             // state are dropped.
-            var output = new MgmtNavigationPage(GetPageContent(pageName, viewModel));
-            return output;
+            return new MgmtNavigationPage(GetPageContent(pageName, viewModel));
         }
 
         /// <summary>
