@@ -24,12 +24,12 @@ namespace LormeNix.ManagementMobile.Droid
 		/// <summary>
 		/// Initializes a new instance of the <see cref="T:LormeNix.ManagementMobile.Droid.DragObject"/> class.
 		/// </summary>
-		/// <param name="v">V.</param>
-		/// <param name="i">The item.</param>
-		public DragObject(View v, object i)
+		/// <param name="view">The view.</param>
+		/// <param name="item">The item.</param>
+		public DragObject(View view, object item)
 		{
-			View = v;
-			Item = i;
+			View = view;
+			Item = item;
 		}
 	}
 }

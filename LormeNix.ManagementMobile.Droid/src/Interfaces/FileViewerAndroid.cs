@@ -70,9 +70,9 @@ namespace LormeNix.ManagementMobile.Droid.Interfaces
                             {
                                 // If the chooser also fails, the outer catch shows the error as a
                                 // toast.
-                                var shareInent = Intent.CreateChooser(intent, "View File");
-                                shareInent.SetFlags(flags);
-                                context.StartActivity(shareInent);
+                                var chooserIntent = Intent.CreateChooser(intent, "View File");
+                                chooserIntent.SetFlags(flags);
+                                context.StartActivity(chooserIntent);
                             }
                         }
                         catch (System.Exception ex)

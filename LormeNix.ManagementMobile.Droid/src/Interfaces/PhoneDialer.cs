@@ -46,14 +46,14 @@ namespace LormeNix.ManagementMobile.Droid.Interfaces
             var context = Application.Context;
             var packageManager = context.PackageManager;
 
-            IList<ResolveInfo> list = packageManager.QueryIntentServices(intent, PackageInfoFlags.Services);
+            IList<ResolveInfo> intentServices = packageManager.QueryIntentServices(intent, PackageInfoFlags.Services);
             var intentActivities = packageManager.QueryIntentActivities(intent, PackageInfoFlags.Activities);
-            var onlyActivities = intentActivities.Any()
-                                || list.Any();
+            var isResolved = intentActivities.Any()
+                             || intentServices.Any();
 
             // True if any activity or service resolves the intent, or if the device reports a
             // phone type other than None.
-            return onlyActivities || TelephonyManager.FromContext(context).PhoneType != PhoneType.None;
+            return isResolved || TelephonyManager.FromContext(context).PhoneType != PhoneType.None;
         }
     }
 }

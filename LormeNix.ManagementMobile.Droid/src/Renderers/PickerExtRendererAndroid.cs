@@ -19,8 +19,8 @@ namespace LormeNix.ManagementMobile.Droid.Renderers
 
             // A direct cast, so this renderer is only for PickerExt elements. A null Element is
             // skipped.
-            LormeNixViews.PickerExt entry = (LormeNixViews.PickerExt)Element;
-            if (Control != null && entry != null)
+            LormeNixViews.PickerExt picker = (LormeNixViews.PickerExt)Element;
+            if (Control != null && picker != null)
             {
                 // A transparent background removes the native underline.
                 Control.SetBackgroundColor(Android.Graphics.Color.Transparent);

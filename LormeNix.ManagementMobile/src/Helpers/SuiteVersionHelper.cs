@@ -96,11 +96,11 @@ namespace LormeNix.ManagementMobile.Helpers
             {
                 // Needs at least four dot-separated integers; fewer parts or bad text return
                 // false, possibly after some fields were already set.
-                var indices = s.Split('.');
-                Version.Major = int.Parse(indices[0]);
-                Version.Minor = int.Parse(indices[1]);
-                Version.Build = int.Parse(indices[2]);
-                Version.Revision = int.Parse(indices[3]);
+                var parts = s.Split('.');
+                Version.Major = int.Parse(parts[0]);
+                Version.Minor = int.Parse(parts[1]);
+                Version.Build = int.Parse(parts[2]);
+                Version.Revision = int.Parse(parts[3]);
 
                 return true;
             }

@@ -68,7 +68,7 @@ namespace LormeNix.ManagementMobile.Router
             var response = new UserResponse();
             try
             {
-                var compKey = string.Empty;
+                var clientId = string.Empty;
                 var encryptionKey = Constants.DefaultAccountEncryptionKey;
                 var loginData = new LoginDto
                 {
@@ -82,7 +82,7 @@ namespace LormeNix.ManagementMobile.Router
                 if (account != null && !string.IsNullOrWhiteSpace(account.AccountEncryptionKey))
                 {
                     encryptionKey = account.AccountEncryptionKey;
-                    compKey = account.SapphireClientId;
+                    clientId = account.SapphireClientId;
                     loginData.RoutingAPIId = account.RoutingAPIId;
                 }
 
@@ -94,7 +94,7 @@ namespace LormeNix.ManagementMobile.Router
 
                 var parameters = new FormUrlEncodedContent(new[] {
                     new KeyValuePair<string, string>("grant_type", "password"),
-                    new KeyValuePair<string, string>(Constants.ContentKeys.ClientId, compKey),
+                    new KeyValuePair<string, string>(Constants.ContentKeys.ClientId, clientId),
                     new KeyValuePair<string, string>(Constants.ContentKeys.AccountName, accountName),
                     new KeyValuePair<string, string>(Constants.ContentKeys.Login, loginJson),
                 });

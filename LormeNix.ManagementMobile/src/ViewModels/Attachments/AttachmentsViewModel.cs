@@ -134,8 +134,8 @@ namespace LormeNix.ManagementMobile.ViewModels.Attachments
         {
             if (!CrossMedia.Current.IsPickPhotoSupported)
             {
-                var data1 = new UploadFileData { Valid = false, ErrorMessage = "Permission not granted to photos." };
-                ProcessUploadFileData(data1);
+                var data = new UploadFileData { Valid = false, ErrorMessage = "Permission not granted to photos." };
+                ProcessUploadFileData(data);
                 return;
             }
 

@@ -295,7 +295,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 
             // Rows are grouped by their group-by values joined with KEY_SEPARATOR. With no
             // group-by column every row gets an empty key and falls into one group.
-            var test = from row in dataTable.Rows.Cast<DataRow>()
+            var rowGroups = from row in dataTable.Rows.Cast<DataRow>()
                        group row by
        string.Join(
                     GadgetDetailGroup.KEY_SEPARATOR,
@@ -304,7 +304,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
                    );
 
             List<GadgetDetailGroup> groups = new List<GadgetDetailGroup>();
-            foreach (var item in test)
+            foreach (var item in rowGroups)
             {
                 string key = item.Key != null ? item.Key.ToString() : string.Empty;
                 groups.Add(new GadgetDetailGroup(

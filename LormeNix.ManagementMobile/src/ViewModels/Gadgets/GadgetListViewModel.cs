@@ -115,12 +115,12 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
             await App.Database.UserAccounts.SetFavoritesStatus(accountName, favoritesStatus);
         }
 
-        private async Task PopulateGadgets(List<GadgetDto> response)
+        private async Task PopulateGadgets(List<GadgetDto> gadgets)
         {
-            var settings = await App.Database.Gadgets.GetFavorites();
+            var favorites = await App.Database.Gadgets.GetFavorites();
 
-            AllGadgets = (from g in response
-                          select new GadgetViewModel(g, settings.Where(x => x.GadgetId == g.Key).Any()
+            AllGadgets = (from g in gadgets
+                          select new GadgetViewModel(g, favorites.Where(x => x.GadgetId == g.Key).Any()
                           )).ToList();
             
             SetVisibleGadgets();

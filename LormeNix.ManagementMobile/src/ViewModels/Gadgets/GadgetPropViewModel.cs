@@ -259,7 +259,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 				Message = "Saving...";
 
 				// save change
-				var _client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
+				var client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
 				SetItemResponse resp;
 				if (Value is DateTime) {
 					DateTime dt = (DateTime)Value;
@@ -270,9 +270,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 						dt = dt.Date.Add(DateTime.Now.TimeOfDay).ToUniversalTime();
 					}
 
-					resp = await _client.SetEditableItem(_parentRow.Owner, Column, dt);
+					resp = await client.SetEditableItem(_parentRow.Owner, Column, dt);
 				} else {
-					resp = await _client.SetEditableItem(_parentRow.Owner, Column, Value);
+					resp = await client.SetEditableItem(_parentRow.Owner, Column, Value);
 				}
 
 				if (resp.ResultCode == ResponseResultCode.Success) {
@@ -318,14 +318,14 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
                 var originalValue = _value;
                 Message = "Loading...";
 
-                var _client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
-                var dto = await _client.GetEditableItemInfo(_parentRow.Owner, Column);
-                if (dto.ResultCode == ResponseResultCode.Success)
+                var client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
+                var response = await client.GetEditableItemInfo(_parentRow.Owner, Column);
+                if (response.ResultCode == ResponseResultCode.Success)
                 {
                     Message = string.Empty;
-                    if (dto.LookupValues.Any())
+                    if (response.LookupValues.Any())
                     {
-                        LookupValues = new ObservableCollection<string>(dto.LookupValues);
+                        LookupValues = new ObservableCollection<string>(response.LookupValues);
                         _value = originalValue;
                         OnPropertyChanged("DisplayString");
                     }
@@ -333,7 +333,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
                 else
                 {
                     HasError = true;
-                    Message = dto.FormattedErrors();
+                    Message = response.FormattedErrors();
                 }
                 IsLoading = false;
             }

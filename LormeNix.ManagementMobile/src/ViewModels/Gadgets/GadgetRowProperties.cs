@@ -45,11 +45,11 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 
 		internal static List<GadgetRowProperties> GenerateRows(string businessObjectMetadataId, IEnumerable<DataRow> rows, List<DataColumnDto> columnInfos)
 		{
-			var t = new List<GadgetRowProperties>();
-			foreach (var r in rows) {
-				t.Add(new GadgetRowProperties(businessObjectMetadataId, r, columnInfos));
+			var rowProperties = new List<GadgetRowProperties>();
+			foreach (var row in rows) {
+				rowProperties.Add(new GadgetRowProperties(businessObjectMetadataId, row, columnInfos));
 			}
-			return t;
+			return rowProperties;
 		}
 
 		public Guid BusinessObjectMetadataId => _businessObjectMetadataId;

@@ -109,10 +109,10 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 				Message = "Refreshing...";
 
 				// get new data 
-				var _client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
+				var client = new RouterClient(App.Info.User.AccessToken, App.Info.ApiUrl);
 				// Requests the gadget filtered to this row's database id; a reload only counts
 				// when exactly one row comes back.
-				var resp = await _client.GetGadget(GadgetInfo.Key, 0, 10, string.Empty, Props.Owner.DbId);
+				var resp = await client.GetGadget(GadgetInfo.Key, 0, 10, string.Empty, Props.Owner.DbId);
 				if (resp.IsSuccess()) {
 					if (!resp.IsEmpty()) {
 						var cols = resp.GadgetData.Columns;
@@ -122,9 +122,9 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 						ConvertUtcDateTimeToLocalTime(dt);
 
 						// Reload row info
-						var t = GadgetRowProperties.GenerateRows(resp.GadgetData.BusinessObjectMetadataId, dt.Rows.Cast<System.Data.DataRow>(), cols);
-						if (t.Count == 1) {
-							Props = t.First();
+						var rows = GadgetRowProperties.GenerateRows(resp.GadgetData.BusinessObjectMetadataId, dt.Rows.Cast<System.Data.DataRow>(), cols);
+						if (rows.Count == 1) {
+							Props = rows.First();
 							ViewTitle = _props.SummaryTitle;
 							reloaded = true;
 						}

@@ -114,21 +114,21 @@ namespace LormeNix.ManagementMobile.Views.Accounts
                     // an unknown name adds nothing.
                     if (login.Account != null)
                     {
-                        var a = login.Account.FromAccountDto(login.User);
-                        a.Url = vm.ApiUrl;
+                        var account = login.Account.FromAccountDto(login.User);
+                        account.Url = vm.ApiUrl;
 
-                        await App.Database.UserAccounts.Save(a);
+                        await App.Database.UserAccounts.Save(account);
                     }
                     else
                     {
-                        var a = App.Database.UserAccounts.Get(vm.AccountName);
+                        var account = App.Database.UserAccounts.Get(vm.AccountName);
 
-                        if (a != null)
+                        if (account != null)
                         {
-                            a.Username = vm.Username;
-                            a.Url = vm.ApiUrl;
+                            account.Username = vm.Username;
+                            account.Url = vm.ApiUrl;
 
-                            await App.Database.UserAccounts.Save(a);
+                            await App.Database.UserAccounts.Save(account);
                         }
                     }
 

@@ -10,12 +10,12 @@ namespace LormeNix.ManagementMobile.Views.Controls
 
         public LabelCell()
         {
-            var cellBinding = new StackLayout();
+            var layout = new StackLayout();
             content = new Label();
             content.SetBinding(Xamarin.Forms.Label.TextProperty, "Text");
 
-            cellBinding.Children.Add(content);
-            this.View = cellBinding;
+            layout.Children.Add(content);
+            this.View = layout;
         }
 
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(LabelCell), "Text");

@@ -91,8 +91,8 @@ namespace LormeNix.ManagementMobile.Views.Controls
             // observed and do not rebuild the items.
             if (oldCollection?.OfType<object>().Count() != newCollection?.OfType<object>().Count() || oldCollection != newCollection)
             {
-                var xStackLayout = bindable as XScrollView;
-                xStackLayout?.LoadItems();
+                var scrollView = bindable as XScrollView;
+                scrollView?.LoadItems();
             }
         }
 
@@ -103,8 +103,8 @@ namespace LormeNix.ManagementMobile.Views.Controls
 
             if (oldTemplate != newTemplate)
             {
-                var xStackLayout = bindable as XScrollView;
-                xStackLayout?.LoadItems();
+                var scrollView = bindable as XScrollView;
+                scrollView?.LoadItems();
             }
         }
 

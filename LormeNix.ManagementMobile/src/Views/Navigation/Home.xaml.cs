@@ -36,8 +36,8 @@ namespace LormeNix.ManagementMobile.Views.Navigation
                     {
                         // The label text is the page key passed to MainNav, so renaming "Gadgets"
                         // or "Accounts" changes which page opens.
-                        String str = ( layout.Children[1] as Label ).Text;
-                        ( Application.Current.MainPage as MainNav ).PresentPage(str);
+                        String pageName = ( layout.Children[1] as Label ).Text;
+                        ( Application.Current.MainPage as MainNav ).PresentPage(pageName);
                     }
                 }
 

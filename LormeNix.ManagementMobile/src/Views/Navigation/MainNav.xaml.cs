@@ -59,10 +59,9 @@ namespace LormeNix.ManagementMobile.Views.Navigation
 
         void MenuList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var view = (MenuItemObj)e.Item;
-            string pageTitle = view.PageTitle;
+            var menuItem = (MenuItemObj)e.Item;
 
-            PresentPage(pageTitle);
+            PresentPage(menuItem.PageTitle);
 
             // Manually deselect item
             var list = (ListView)sender;
