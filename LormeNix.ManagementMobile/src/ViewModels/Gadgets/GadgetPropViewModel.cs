@@ -74,7 +74,7 @@ namespace LormeNix.ManagementMobile.ViewModels.Gadgets
 				// Any column whose name contains "note" counts as long text, even when empty;
 				// otherwise only string values longer than 25 characters do.
 				if (Column.Name.ToLower().Contains("note")) { return true; }
-				if (Value is string && DisplayString.Length > 25) { return true; }
+				if (Value is string && DisplayString.Length > Constants.LONG_TEXT_LENGTH) { return true; }
 				return false;
 			}
 		}

@@ -147,7 +147,7 @@ namespace LormeNix.ManagementMobile.Views.Gadgets
             // Read-only notes get the editor link only when the text is over 25 characters, since
             // shorter text already fits the three-line preview; DisplayString must not be null
             // here.
-            if (prop.IsEditable || prop.DisplayString.Length > 25)
+            if (prop.IsEditable || prop.DisplayString.Length > Common.Constants.LONG_TEXT_LENGTH)
             {
                 view.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
                 view.Children.Add(new Image { Source = "ic_navigate_next_gray.png", HeightRequest = 12, WidthRequest = 12, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.End }, 1, 0);
